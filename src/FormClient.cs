@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace BrineVex
+{
+	/// <summary>
+	/// Base of every window of the program. Each window may run on its own UI thread, so
+	/// everything done to another window goes through its BeginInvoke.
+	/// </summary>
+	public class FormClient : Form
+	{
+		private static List<FormClient> _forms = new List<FormClient>();
+		private static Dictionary<Type, FormClient> _singletons = new Dictionary<Type, FormClient>();
+
+		private bool _is_singleton;
+
+		public FormClient()
+		{
+			HandleCreated   += delegate { lock (_forms) _forms.Add(this); };
+			HandleDestroyed += delegate { lock (_forms) _forms.Remove(this); };
+		}
+
+		public virtual void ApplyLocalization()
+		{
+		}
+
+		/// <summary>
+		/// Every open window applies the current language again, each on its own thread.
+		/// </summary>
+		public static void ApplyLocalizationToAll()
+		{
+			FormClient[] forms;
+			lock (_forms) forms = _forms.ToArray();
+
+			foreach (FormClient form in forms) {
+				try {
+					form.BeginInvoke((Action)form.ApplyLocalization);
+				} catch (InvalidOperationException) { }
+			}
+		}
+
+		/// <summary>
+		/// Returns the one window of type T. The first call creates it on its own UI thread with
+		/// its handle made, so the caller can BeginInvoke on it at once. Closing it by the user
+		/// only hides it.
+		/// </summary>
+		protected static T GetSingleton<T>() where T : FormClient, new()
+		{
+			lock (_singletons) {
+				FormClient form;
+				if (!_singletons.TryGetValue(typeof(T), out form)) {
+					using (ManualResetEvent _event_created = new ManualResetEvent(false)) {
+						Thread thread = new Thread(() => {
+							T _form_new = new T();
+							_form_new._is_singleton = true;
+							_form_new.CreateHandle();
+							form = _form_new;
+							_event_created.Set();
+							Application.Run();
+						});
+						thread.SetApartmentState(ApartmentState.STA);
+						thread.IsBackground = true;
+						thread.Start();
+						_event_created.WaitOne();
+					}
+					_singletons[typeof(T)] = form;
+				}
+				return (T)form;
+			}
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (_is_singleton && e.CloseReason == CloseReason.UserClosing) {
+				e.Cancel = true;
+				Hide();
+			}
+			base.OnFormClosing(e);
+		}
+	}
+}
