@@ -386,13 +386,12 @@ namespace BrineVex
 		{
 			if (GALMERIX_Stream.IsConnected) {
 				// Measures the round trip of a blocking Ping on the UI thread with wall-clock
-				// time. A value under 1 ms formats with "#" as an empty number, leaving only the
-				// unit.
+				// time. A value under 1 ms shows as "0 ms".
 				DateTime start = DateTime.Now;
 				if (GALMERIX_Stream.Ping()) {
 					uint msecs = (uint)(DateTime.Now.Subtract(start).TotalMilliseconds);
 					_lab_pingtime.ForeColor = SystemColors.ControlText;
-					_lab_pingtime.Text = msecs.ToString("#") + " " + GALMERIX_Localization.GetCurrentLocalization("ms");
+					_lab_pingtime.Text = msecs.ToString("0") + " " + GALMERIX_Localization.GetCurrentLocalization("ms");
 				} else {
 					_lab_pingtime.ForeColor = Color.Red;
 					_lab_pingtime.Text = GALMERIX_Localization.GetCurrentLocalization("Failed");

@@ -2,16 +2,39 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 
+using BrineVex.DebugConsole;
+using BrineVex.Stream;
+
 namespace BrineVex
 {
-	static class Program
+	public static class Program
 	{
 		[STAThread]
 		static void Main()
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
+			StartStreamServices();
 			Application.Run(new FormMain());
+		}
+
+		/// <summary>
+		/// Registers the terminal's debug output and starts listening on the terminal channel, so
+		/// a request the terminal sends gets an answer. Called once, at start.
+		/// </summary>
+		public static void StartStreamServices()
+		{
+			GALMERIX_DebugConsole.RegisterDeviceHandlers();
+
+			Thread thread = new Thread(() => {
+				while (true) {
+					try {
+						GALMERIX_Stream.ChannelTerminal.Listen(GALMERIX_Stream.TaskName);
+					} catch (GALMERIX_Stream.CCommunicationException) { }
+				}
+			});
+			thread.IsBackground = true;
+			thread.Start();
 		}
 
 		/// <summary>
