@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -69,6 +70,23 @@ namespace BrineVex
 				}
 				return (T)form;
 			}
+		}
+
+		/// <summary>
+		/// Mono's NotifyIcon does not join the container it is created with, so disposing the
+		/// container leaves the tray icon to its finalizer, which hangs or fails at exit once the
+		/// display is closed. Each tray icon of the window is disposed here with it.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing) {
+				foreach (FieldInfo field in GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
+					NotifyIcon notify_icon = field.GetValue(this) as NotifyIcon;
+					if (notify_icon != null)
+						notify_icon.Dispose();
+				}
+			}
+			base.Dispose(disposing);
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)

@@ -25,7 +25,6 @@ namespace BrineVex.Service
 		{
 			InitializeComponent();
 			ApplyLocalization();
-			_lv_files.View = GALMERIX_Settings.FileExplorerListViewView;
 		}
 
 		public override void ApplyLocalization()
@@ -120,6 +119,7 @@ namespace BrineVex.Service
 
 		private void FormClient_FileExplorer_Load(object sender, EventArgs e)
 		{
+			_lv_files.View = GALMERIX_Settings.FileExplorerListViewView;
 			_Try(_LoadVolumes);
 		}
 
