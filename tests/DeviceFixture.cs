@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
 using BrineVex;
+using BrineVex.DebugConsole;
 using BrineVex.Stream;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,11 +40,21 @@ namespace BrineVex.Tests
 			ConnectTo(Port);
 		}
 
+		/// <summary>
+		/// Connects and waits until the communication thread has started and emptied the input,
+		/// since a frame that arrives before that is dropped.
+		/// </summary>
 		public static void ConnectTo(string port)
 		{
+			string started = "Communication thread started on " + port + " ";
+			Func<int> count_started = () => GALMERIX_DebugConsole.Listen(line => { }, () => { }).Count(line => line.Contains(started));
+			int count_before = count_started();
+
 			GALMERIX_Settings.DeviceSerialPort = port;
 			GALMERIX_Settings.DeviceSerialPortBaudRate = 115200;
 			GALMERIX_Stream.ConnectFromSettings();
+			Assert.True(WaitFor(() => count_started() > count_before));
+			Task.Delay(200).Wait();
 		}
 
 		public static Process StartPython(string script, string argument)
