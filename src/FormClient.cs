@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -52,20 +53,29 @@ namespace BrineVex
 			lock (_singletons) {
 				FormClient form;
 				if (!_singletons.TryGetValue(typeof(T), out form)) {
+					Exception exception = null;
 					using (ManualResetEvent _event_created = new ManualResetEvent(false)) {
 						Thread thread = new Thread(() => {
-							T _form_new = new T();
-							_form_new._is_singleton = true;
-							_form_new.CreateHandle();
-							form = _form_new;
+							try {
+								T _form_new = new T();
+								_form_new._is_singleton = true;
+								_form_new.CreateHandle();
+								form = _form_new;
+							} catch (Exception exc) {
+								exception = exc;
+							}
 							_event_created.Set();
-							Application.Run();
+							if (exception == null)
+								Application.Run();
 						});
 						thread.SetApartmentState(ApartmentState.STA);
 						thread.IsBackground = true;
 						thread.Start();
 						_event_created.WaitOne();
 					}
+					// A window that could not be made fails the caller instead of leaving it waiting.
+					if (exception != null)
+						ExceptionDispatchInfo.Capture(exception).Throw();
 					_singletons[typeof(T)] = form;
 				}
 				return (T)form;

@@ -27,6 +27,9 @@ namespace BrineVex.Tests
 
 		public DeviceFixture()
 		{
+			// Opens the display before the tests start their threads: under Mono, a display that
+			// fails to open once stays closed for the whole run.
+			new System.Windows.Forms.Form().Dispose();
 			Program.StartStreamServices();
 			Folder = Path.Combine(Path.GetTempPath(), "galmerix-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(Folder, "DF"));
@@ -44,15 +47,19 @@ namespace BrineVex.Tests
 		/// Connects and waits until the communication thread has started and emptied the input,
 		/// since a frame that arrives before that is dropped.
 		/// </summary>
-		public static void ConnectTo(string port)
+		public static void ConnectTo(string port, Action connect = null)
 		{
 			string started = "Communication thread started on " + port + " ";
 			Func<int> count_started = () => GALMERIX_DebugConsole.Listen(line => { }, () => { }).Count(line => line.Contains(started));
 			int count_before = count_started();
 
-			GALMERIX_Settings.DeviceSerialPort = port;
-			GALMERIX_Settings.DeviceSerialPortBaudRate = 115200;
-			GALMERIX_Stream.ConnectFromSettings();
+			if (connect != null) {
+				connect();
+			} else {
+				GALMERIX_Settings.DeviceSerialPort = port;
+				GALMERIX_Settings.DeviceSerialPortBaudRate = 115200;
+				GALMERIX_Stream.ConnectFromSettings();
+			}
 			Assert.True(WaitFor(() => count_started() > count_before));
 			Task.Delay(200).Wait();
 		}

@@ -22,11 +22,11 @@ namespace BrineVex.Tests
 		[Fact]
 		public void StoredValueOfWrongTypeReadsAsDefaultAndIsReplaced()
 		{
-			_key.SetValue("ShowDebugConsoleOnStartup", "yes");
+			_key.SetValue("BrokenPoint_X", "yes");
 			_key.SetValue("FileExplorerEditTool", 5);
 
-			Assert.True(GALMERIX_Settings.ShowDebugConsoleOnStartup);
-			Assert.Equal(1, _key.GetValue("ShowDebugConsoleOnStartup"));
+			Assert.Equal(new Point(3, 4), GALMERIX_Settings.PointGet("BrokenPoint", new Point(3, 4)));
+			Assert.Equal(3, _key.GetValue("BrokenPoint_X"));
 			Assert.Equal("notepad.exe", GALMERIX_Settings.FileExplorerEditTool);
 			Assert.Equal("notepad.exe", _key.GetValue("FileExplorerEditTool"));
 		}
