@@ -5,6 +5,13 @@ import os, sys, threading, tty
 master, slave = os.openpty()
 tty.setraw(slave)
 print(os.ttyname(slave), flush=True)
-threading.Thread(target=lambda: [print(os.read(master, 4096).hex(), flush=True) for _ in iter(int, 1)], daemon=True).start()
+
+
+def forward_arrivals():
+    while True:
+        print(os.read(master, 4096).hex(), flush=True)
+
+
+threading.Thread(target=forward_arrivals, daemon=True).start()
 for line in sys.stdin:
     os.write(master, bytes.fromhex(line.strip()))
