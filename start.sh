@@ -4,8 +4,8 @@
 # DF and SD and a few files) and prints the port to type into "Port:".
 set -euo pipefail
 cd "$(dirname "$0")"
-command -v mono >/dev/null && command -v xvfb-run >/dev/null ||
-	{ apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb; }
+command -v mono >/dev/null && command -v xvfb-run >/dev/null && command -v xauth >/dev/null ||
+	{ apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth; }
 dotnet build src -nologo -v q
 mkdir -p stubs/obj
 gcc -shared -fPIC -o stubs/obj/pty_modem_lines.so stubs/pty_modem_lines.c -ldl

@@ -3,8 +3,8 @@
 # own so they never touch the user's settings (Mono keeps the registry under $HOME/.mono).
 set -euo pipefail
 cd "$(dirname "$0")"
-command -v mono >/dev/null && command -v xvfb-run >/dev/null ||
-	{ apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb; }
+command -v mono >/dev/null && command -v xvfb-run >/dev/null && command -v xauth >/dev/null ||
+	{ apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth; }
 mkdir -p stubs/obj
 gcc -shared -fPIC -o stubs/obj/pty_modem_lines.so stubs/pty_modem_lines.c -ldl
 dotnet build tests -nologo -v q
