@@ -29,6 +29,16 @@ namespace BrineVex
 		}
 
 		/// <summary>
+		/// Runs the action on this window's thread, from any thread; nothing once the window is gone.
+		/// </summary>
+		protected void PostToWindow(Action action)
+		{
+			try {
+				BeginInvoke(action);
+			} catch (InvalidOperationException) { }
+		}
+
+		/// <summary>
 		/// Every open window applies the current language again, each on its own thread.
 		/// </summary>
 		public static void ApplyLocalizationToAll()
@@ -36,11 +46,8 @@ namespace BrineVex
 			FormClient[] forms;
 			lock (_forms) forms = _forms.ToArray();
 
-			foreach (FormClient form in forms) {
-				try {
-					form.BeginInvoke((Action)form.ApplyLocalization);
-				} catch (InvalidOperationException) { }
-			}
+			foreach (FormClient form in forms)
+				form.PostToWindow(form.ApplyLocalization);
 		}
 
 		/// <summary>

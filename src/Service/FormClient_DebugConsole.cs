@@ -25,8 +25,8 @@ namespace BrineVex.Service
 			// Lines come from any thread, so each new one reaches the text box through
 			// BeginInvoke, after the lines logged before.
 			string[] lines = GALMERIX_DebugConsole.Listen(
-				line => _Post(() => _tb_log.AppendText(line + Environment.NewLine)),
-				() => _Post(() => _tb_log.Clear()));
+				line => PostToWindow(() => _tb_log.AppendText(line + Environment.NewLine)),
+				() => PostToWindow(() => _tb_log.Clear()));
 			_tb_log.Text = lines.Length > 0 ? string.Join(Environment.NewLine, lines) + Environment.NewLine : string.Empty;
 		}
 
@@ -39,13 +39,6 @@ namespace BrineVex.Service
 		{
 			base.ApplyLocalization();
 			Text = GALMERIX_Localization.GetCurrentLocalization("Debug console");
-		}
-
-		private void _Post(Action action)
-		{
-			try {
-				BeginInvoke(action);
-			} catch (InvalidOperationException) { }
 		}
 
 		private void _tb_command_KeyDown(object sender, KeyEventArgs e)

@@ -23,9 +23,9 @@ namespace BrineVex.Service
 
 			// Frames arrive on the communication thread and reach the window through BeginInvoke.
 			GALMERIX_Stream.ChannelAsync.RegisterHandler(GALMERIX_Stream.ECommand.ASYNCRC_SCREEN_FRAME,
-				(id, data) => _Post(() => { _screen_data = data; _RedrawScreen(); }));
+				(id, data) => PostToWindow(() => { _screen_data = data; _RedrawScreen(); }));
 			GALMERIX_Stream.ChannelAsync.RegisterHandler(GALMERIX_Stream.ECommand.ASYNCRC_STATUS_FRAME,
-				(id, data) => _Post(() => _tssl_status.Text = GALMERIX_Stream.Encoding.GetString(data)));
+				(id, data) => PostToWindow(() => _tssl_status.Text = GALMERIX_Stream.Encoding.GetString(data)));
 		}
 
 		public static FormClient_RemoteControl GetSingletonHandler()
@@ -39,13 +39,6 @@ namespace BrineVex.Service
 			Text = GALMERIX_Localization.GetCurrentLocalization("Remote control");
 			_tsmi_back_color.Text = GALMERIX_Localization.GetCurrentLocalization("Back color...");
 			_tsmi_fore_color.Text = GALMERIX_Localization.GetCurrentLocalization("Fore color...");
-		}
-
-		private void _Post(Action action)
-		{
-			try {
-				BeginInvoke(action);
-			} catch (InvalidOperationException) { }
 		}
 
 		private void _Send(GALMERIX_Stream.ECommand command, params byte[][] datas)
