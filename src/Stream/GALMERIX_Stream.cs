@@ -372,7 +372,8 @@ namespace BrineVex.Stream
                         Action<bool, byte[][]> handler_answer_data = null;
                         
                         // AutoResetEvent wakes one request per signal. If a second request is set
-                        // before the first is taken, the first is replaced.
+                        // before the first is taken, the first is replaced, and the signal it
+                        // leaves wakes this loop with no request.
                         _event_package_request.WaitOne();
                         
                         CPackage _package_request_received = null;
@@ -382,6 +383,8 @@ namespace BrineVex.Stream
                             _package_request_received = _package_request;
                             _package_request = null;
                         }
+                        if (_package_request_received == null)
+                            continue;
 
                         lock (_mutex_connection)
                         {
