@@ -163,10 +163,10 @@ namespace BrineVex.Service
 				process.WaitForExit();
 				byte[] content_edited = File.ReadAllBytes(local_path);
 				if (!content_edited.SequenceEqual(content)) {
-					BeginInvoke((Action)(() => _Try(() => {
+					PostToWindow(() => _Try(() => {
 						GALMERIX_FileExplorerPackets.WriteFile(path, content_edited);
 						_Refresh();
-					})));
+					}));
 				}
 			});
 			thread.IsBackground = true;
@@ -242,10 +242,10 @@ namespace BrineVex.Service
 				return;
 			e.CancelEdit = true;
 			string label = e.Label;
-			BeginInvoke((Action)(() => _Try(() => {
+			PostToWindow(() => _Try(() => {
 				GALMERIX_FileExplorerPackets.RenameOrMove(_current_path + entry.Name, _current_path + label);
 				_Refresh();
-			})));
+			}));
 		}
 
 		private void _tsmi_copy_Click(object sender, EventArgs e)
