@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using Xunit;
@@ -58,6 +59,39 @@ namespace BrineVex.Tests
 					peer.Kill();
 				}
 			}
+		}
+
+		[Fact]
+		public void SendsWhileTheDeviceGoesAwayEndAsNotConnected()
+		{
+			// Two threads send, as the remote control and the receive thread's answers do, while
+			// the device's end closes. Each send ends sent, not connected, or with the port's own
+			// write error (Mono reports a write to a hung-up line as a timeout), never on a port
+			// that the receive thread closed or cleared in the meantime.
+			var faults = new ConcurrentQueue<Exception>();
+			Action send = () => {
+				while (GALMERIX_Stream.IsConnected)
+					try {
+						ChannelAsync.SendPackage(new CPackage(EID.REQ, EDirection.OUT, ECommand.ASYNCDC_ECHO, new byte[4]), "test");
+					} catch (CConnectionNotEstablishedException) {
+					} catch (TimeoutException) {
+					} catch (Exception exc) {
+						faults.Enqueue(exc);
+					}
+			};
+			for (int i = 0; i < 10; i++)
+				using (Process peer = DeviceFixture.StartPython("tests/raw_peer.py", "")) {
+					DeviceFixture.ConnectTo(peer.StandardOutput.ReadLine());
+					try {
+						Task[] senders = { Task.Run(send), Task.Run(send) };
+						Task.Delay(100).Wait();
+						peer.Kill();
+						Assert.True(Task.WaitAll(senders, 3000));
+					} finally {
+						GALMERIX_Stream.Disconnect();
+					}
+				}
+			Assert.Empty(faults);
 		}
 
 		[Fact]

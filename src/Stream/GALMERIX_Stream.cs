@@ -219,8 +219,10 @@ namespace BrineVex.Stream
             public void SendPackage(CPackage package, string task_name)
             {
                 // Sending holds the connection lock so frames from several threads never
-                // interleave on the wire.
+                // interleave on the wire, and the disconnect lock so the receive thread cannot
+                // close the port between the check and the write.
                 lock (_mutex_connection)
+                lock (_mutex_disconnect)
                 {
                     if (!IsConnected)
                         throw new CConnectionNotEstablishedException(task_name);
@@ -316,6 +318,7 @@ namespace BrineVex.Stream
                         _event_package_response.Reset();
                     }
                     lock (_mutex_connection)
+                    lock (_mutex_disconnect)
                     {
                         if (!IsConnected)
                             throw new CConnectionNotEstablishedException(task_name);
@@ -327,6 +330,7 @@ namespace BrineVex.Stream
                         {
                             GALMERIX_DebugConsole.DBG(TaskNameErr, "IO exception occurs while ChannelReqular.Request() Communication thread terminated");
                             _DestroyConnection();
+                            throw;
                         }
                     }
                     // Waits up to __package_timeout (5000 ms). A missing response is detected
@@ -387,6 +391,7 @@ namespace BrineVex.Stream
                             continue;
 
                         lock (_mutex_connection)
+                        lock (_mutex_disconnect)
                         {
                             if (!IsConnected)
                                 throw new CConnectionNotEstablishedException(task_name);
