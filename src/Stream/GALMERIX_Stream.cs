@@ -641,8 +641,8 @@ namespace BrineVex.Stream
             {
                 crc ^= buffer[offset++];
                 // Mixes the low byte with itself shifted left by 4, keeping only 8 bits.
-                byte custom_variable = (byte)((crc ^ (crc << 4)) & 0xFF);
-                crc = (ushort)(((crc >> 8) ^ (custom_variable << 8)) ^ (custom_variable << 3) ^ (custom_variable >> 4));
+                byte mixed_low_byte = (byte)((crc ^ (crc << 4)) & 0xFF);
+                crc = (ushort)(((crc >> 8) ^ (mixed_low_byte << 8)) ^ (mixed_low_byte << 3) ^ (mixed_low_byte >> 4));
                 --length;
             }
             return crc;
