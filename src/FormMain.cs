@@ -288,7 +288,7 @@ namespace BrineVex
 			// Port names are re-read every time the list opens, so newly attached devices appear
 			// without a restart.
 			_cb_port.Items.Clear();
-			_cb_port.Items.AddRange((object[])SerialPort.GetPortNames());
+			_cb_port.Items.AddRange(SerialPort.GetPortNames());
 		}
 
 		private void _cb_autoconnect_on_startup_CheckedChanged(object sender, EventArgs e)
@@ -329,10 +329,9 @@ namespace BrineVex
 				// With C# 4 foreach semantics, capturing the loop variable directly would be
 				// shared across iterations.
 				string _lanuage_name = _language.Name;
-				string _language_lang = _language.Language;
 
 				ToolStripMenuItem _tsmi_language_item = new ToolStripMenuItem (
-					string.Format("{0} ({1})", _language_lang, _lanuage_name),
+					string.Format("{0} ({1})", _language.Language, _lanuage_name),
 					GALMERIX_Localization.GetCurrentLocalizationCountryBitmap(_language.Code),
 					(o, args) => { SelectLanguage(_lanuage_name); }
 				);

@@ -151,7 +151,7 @@ namespace BrineVex.Stream
                 // Length field counts the two command bytes plus the payload, so a 10-byte payload
                 // is written as 12. The reader relies on this and strips the first two bytes as
                 // the command.
-                BitConverter.GetBytes((ushort)((ushort)_data.Length + 2)).CopyTo(buffer_header, 1);
+                BitConverter.GetBytes((ushort)(_data.Length + 2)).CopyTo(buffer_header, 1);
                 BitConverter.GetBytes((ushort)_command).CopyTo(buffer_header, 3);
 
                 // The checksum covers the 5-byte header and the payload, but not the checksum
@@ -349,7 +349,7 @@ namespace BrineVex.Stream
                     // NACLOW carries its error code in the first payload byte. An empty payload is
                     // reported as code 0.
                     if (package_response.ID == EID.NACLOW)
-                        throw new CResponseNacLowException(task_name, package_response, (ENacLow)(byte)(package_response.Data.Length > 0 ?  package_response.Data[0] : 0));
+                        throw new CResponseNacLowException(task_name, package_response, (ENacLow)(package_response.Data.Length > 0 ?  package_response.Data[0] : 0));
                     
                     // Decoding a NACHIGH payload is left to the caller's parser. Without one, the
                     // exception carries null.
@@ -764,7 +764,7 @@ namespace BrineVex.Stream
                     // frames get UNKNOWN only so the log lines can be printed.
                     ECommand command =
                         (data_buffer.Length >= 2 ?
-                        (ECommand)(ushort)BitConverter.ToUInt16(data_buffer, 0)
+                        (ECommand)BitConverter.ToUInt16(data_buffer, 0)
                         : ECommand.UNKNOWN);
                     if (crc == _CalculateCrc(header_buffer, data_buffer))
                     {
